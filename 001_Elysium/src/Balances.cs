@@ -1,0 +1,103 @@
+using System;
+using System.Linq;
+using System.Xml.Serialization;
+using Elysium.DataService.Model;
+using Elysium.DataService.Request;
+using Elysium.DataService.Response;
+using Xamarin.Forms;
+using System.Collections.Generic;
+using Elysium.DataService;
+using Elysium.DataService.Enums;
+
+namespace Elysium
+{
+    public partial class Balances : ContentPage
+    {
+        public Balances()
+        {
+            InitializeComponent();
+            listView.ItemsSource = null;
+            rowHeight.HeightRequest = 0;
+        }
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+
+            actIndicator.IsVisible = true;
+
+            // Without a connected user nothing loads and the activity indicator stays visible.
+            if (App.UserConnected != null)
+            {
+                Refresh();
+            }
+        }
+
+        /// <summary>
+        /// Async void so event handlers can call it; exceptions are caught here, since none can
+        /// reach a caller.
+        /// </summary>
+        private async void Refresh()
+        {
+            try
+            {
+                var balance = await EndpointFactory.GetEndpointConnector().GetBalance(App.UserConnected.Token, dtpSelectedDate.Date);
+                var valuesBalance = new List<BalanceGroup>();
+
+                foreach (var item in balance.Balances)
+                {
+                    // Grouping compares the stored type upper-cased against the incoming type as
+                    // given, so types differing only in case may land in separate groups or add a
+                    // duplicate group.
+                    var firstOrDefault = valuesBalance.FirstOrDefault(x => x.Product_Type.ToUpper() == item.Product_Type);
+                    if (firstOrDefault == null)
+                    {
+                        var balanceGroup = new BalanceGroup(item.Product_Type,
+                            item.Usage_Hours, item.Available_Hours);
+                        valuesBalance.Add(balanceGroup);
+                    }
+                    else
+                    {
+                        firstOrDefault.Usage_Hours += item.Usage_Hours;
+                        firstOrDefault.Available_Hours += item.Available_Hours;
+                    }
+                }
+
+                listView.ItemsSource = valuesBalance;
+                
+                // The row host stays collapsed at height 0 from construction until the first
+                // successful load; -1 restores automatic sizing.
+                rowHeight.HeightRequest = -1;
+                listView.IsPullToRefreshEnabled = true;
+                // Clears the pull-to-refresh spinner; on failure the catch leaves it and the
+                // activity indicator showing under the error page.
+                listView.IsRefreshing = false;
+                actIndicator.IsVisible = false;
+
+                // An empty result still binds the empty list before the empty-state page is pushed
+                // modally.
+                if (valuesBalance.Count == 0)
+                {
+                    Page backPage = new BackPage(BackPageType.Empty);
+                    await Navigation.PushModalAsync(backPage);
+                }
+            }
+            catch (Exception e)
+            {
+                Page backPage = new BackPage("Balances: " + e.Message);
+                await Navigation.PushModalAsync(backPage);
+            }
+        }
+
+        private void OnRefresh(object sender, EventArgs e)
+        {
+            Refresh();
+        }
+
+        private void OnDateSelected(object sender, DateChangedEventArgs args)
+        {
+            actIndicator.IsVisible = true;
+            Refresh();
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Elysium
+{
+    class Program
+    {
+        static void Main(string[] args)
+        {
+        }
+    }
+}

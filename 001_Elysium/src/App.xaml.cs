@@ -1,4 +1,3 @@
-using Elysium.DataService;
 using System;
 using System.Linq;
 using System.Threading;

@@ -1,13 +1,8 @@
 using System;
 using System.Linq;
 using System.Xml.Serialization;
-using Elysium.DataService.Model;
-using Elysium.DataService.Request;
-using Elysium.DataService.Response;
 using Xamarin.Forms;
 using System.Collections.Generic;
-using Elysium.DataService;
-using Elysium.DataService.Enums;
 
 namespace Elysium
 {
@@ -41,15 +36,14 @@ namespace Elysium
         {
             try
             {
-                var balance = await EndpointFactory.GetEndpointConnector().GetBalance(App.UserConnected.Token, dtpSelectedDate.Date);
+                var balance = DataServices.GetUserHistoricalBalance(App.UserConnected.UserId, App.UserConnected.ConnectionString, dtpSelectedDate.Date.Month, dtpSelectedDate.Date.Year);
                 var valuesBalance = new List<BalanceGroup>();
 
-                foreach (var item in balance.Balances)
+                foreach (var item in balance)
                 {
-                    // Grouping compares the stored type upper-cased against the incoming type as
-                    // given, so types differing only in case may land in separate groups or add a
-                    // duplicate group.
-                    var firstOrDefault = valuesBalance.FirstOrDefault(x => x.Product_Type.ToUpper() == item.Product_Type);
+                    // Grouping compares both types upper-cased, so types differing only in case
+                    // share one group.
+                    var firstOrDefault = valuesBalance.FirstOrDefault(x => x.Product_Type.ToUpper() == item.Product_Type.ToUpper());
                     if (firstOrDefault == null)
                     {
                         var balanceGroup = new BalanceGroup(item.Product_Type,

@@ -1,4 +1,3 @@
-using Elysium.DataService.Classes;
 using System;
 using System.Threading.Tasks;
 using Xamarin.Essentials;

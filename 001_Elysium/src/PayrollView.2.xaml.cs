@@ -3,23 +3,14 @@ using System.Collections.Generic;
 
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Elysium.Logic.PayrollModel;
 
-using Elysium.Views.TextModel;
 using Xamarin.Essentials;
 
 namespace Elysium
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class PayrollView : ContentPage
 	{
 		public Command UpdateIndicatorCommand { private get; set; }
-		public PayrollView ()
-		{
-			InitializeComponent ();
-
-		}
-
 		/// <summary>
 		/// Fills the header captions from LoadingLabel.
 		/// </summary>
@@ -55,6 +46,11 @@ namespace Elysium
 					UpdateIndicatorCommand.Execute(null);
 				}
 			}
+		}
+
+		void AssignListViewValue(List<Payroll> payrolls)
+		{
+			ShowRows(lstEarnings, rowHeightEarnings, payrolls);
 		}
 
 		/// <summary>

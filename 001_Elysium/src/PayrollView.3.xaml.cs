@@ -1,98 +1,12 @@
 using System.Collections.Generic;
-using Elysium.DataService;
 
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace Elysium
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PayrollView : ContentPage
     {
-        public PayrollView()
-        {
-            InitializeComponent();
-
-            // Every row carries the same period and year-to-date amounts; only the deduction names
-            // differ.
-            List<PayrollViewData> item = new List<PayrollViewData>()
-            {
-                    new PayrollViewData()
-                    {
-                        Deduction = "Health Insurance ?",
-                        Period = "$250.71",
-                        Ytd = "$1,503.88"
-
-                    },
-                    new PayrollViewData()
-                    {
-                        Deduction = "Federal Income Tax #",
-                        Period = "$250.71",
-                        Ytd = "$1,503.88"
-
-                    },
-                    new PayrollViewData()
-                    {
-                        Deduction = "OASDI Tax",
-                        Period = "$250.71",
-                        Ytd = "$1,503.88"
-
-                    },
-                    new PayrollViewData()
-                    {
-                        Deduction = "Medicare Tax",
-                        Period = "$250.71",
-                        Ytd = "$1,503.88"
-
-                    },
-                    new PayrollViewData()
-                    {
-                        Deduction = "Health Spending Credit - Pre",
-                        Period = "$250.71",
-                        Ytd = "$1,503.88"
-
-                    },
-                    new PayrollViewData()
-                    {
-                        Deduction = "Delta Dental",
-                        Period = "$250.71",
-                        Ytd = "$1,503.88"
-
-                    },
-
-                    new PayrollViewData()
-                    {
-                        Deduction = "TH-D $250,000",
-                        Period = "$250.71",
-                        Ytd = "$1,503.88"
-
-                    },
-                    new PayrollViewData()
-                    {
-                        Deduction = "401(k)",
-                        Period = "$250.71",
-                        Ytd = "$1,503.88"
-
-                    },
-                    new PayrollViewData()
-                    {
-                        Deduction = "State Income Tax",
-                        Period = "$250.71",
-                        Ytd = "$1,503.88"
-
-                    },
-                    new PayrollViewData()
-                    {
-                        Deduction = "State Disability Tax",
-                        Period = "$250.71",
-                        Ytd = "$1,503.88"
-
-                    },
-            };
-            // The list shows the rows in the order they appear here.
-            payrollviewlist.ItemsSource = item;
-        }
-
         /// <summary>
         /// Builds one row template: a star-width name column that takes the leftover width, then
         /// two fixed 90-unit columns for the period and year-to-date amounts, so the amounts line

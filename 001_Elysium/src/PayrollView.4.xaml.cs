@@ -1,42 +1,11 @@
 using System;
-using Rg.Plugins.Popup.Extensions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace Elysium
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PayrollView : ContentPage
     {
-        public PayrollView()
-        {
-            InitializeComponent();
-
-            this.Disappearing += (sender, e) => { MessagingCenter.Unsubscribe<PayrollViewModel>(this, "AddNewPayroll"); };
-            // Subscribing on Appearing and unsubscribing on Disappearing means only the visible
-            // page opens the popup, and each showing holds one subscription, so one message opens
-            // one popup.
-            this.Appearing += (sender, e) => { MessagingCenter.Subscribe<PayrollViewModel>(this, "AddNewPayroll", message => { OnAddPayrollItemClicked(); }); };
-        }
-
-        void OnAddPayrollItemClicked()
-        {
-            Navigation.PushPopupAsync(new NewPayrollView());
-
-        }
-        public PayrollView(PayrollViewModel model)
-        {
-            InitializeComponent();
-
-            BindingContext = model;
-
-            this.Disappearing += (sender, e) => { MessagingCenter.Unsubscribe<AddPayrollViewModel>(this, "AddNewPayroll"); };
-            // This constructor listens for the message from AddPayrollViewModel, not
-            // PayrollViewModel; the sender type must match for the handler to run.
-            this.Appearing += (sender, e) => { MessagingCenter.Subscribe<AddPayrollViewModel>(this, "AddNewPayroll", message => { OnAddPayrollItemClicked(); }); };
-
-        }
-
         class DataTemplateSelector : Xamarin.Forms.DataTemplateSelector
         {
             protected override DataTemplate OnSelectTemplate(object item, BindableObject container)

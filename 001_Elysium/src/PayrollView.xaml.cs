@@ -1,13 +1,11 @@
 using System;
-using Elysium.Classes;
+using System.Collections;
+using System.Collections.Generic;
+using System.Threading.Tasks;
 
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Elysium.DataService;
 using Xamarin.Essentials;
-using Rg.Plugins.Popup.Extensions;
-using Rg.Plugins.Popup;
-using Rg.Plugins.Popup.Pages;
 
 namespace Elysium
 {
@@ -17,9 +15,82 @@ namespace Elysium
         private static readonly Color AccentColor = Color.FromHex("#0D6E9E");
         private static readonly Color ValueColor = Color.FromHex("#7F7F7F");
 
+        private Button btnBack;
+        private Button btnBackiOS;
+        private Image btnBackAndroid;
+        private Label txtPaymentDate;
+        private Label txtPaymentAmount;
+        private Label txtPayrollPeriod;
+        private Label txtPayRate;
+        private ListView lstEarnings;
+        private Grid rowHeightEarnings;
+        private Label lblTotalEarningPeriod;
+        private Label lblTotalEarningYtd;
+        private ListView lstDeductions;
+        private Grid rowHeightDeductions;
+        private Label lblTotalDeductionPeriod;
+        private Label lblTotalDeductionYtd;
+        private ListView lstBanks;
+        private Grid rowHeightBanks;
+        private Label lblTotalBankAmount;
+        private ActivityIndicator actIndicator;
+
+        private EventHandler returnHandler;
+
         public PayrollView()
         {
             InitializeComponent();
+        }
+
+        /// <summary>
+        /// Shows one statement of the list; back calls returnHandler before the page closes.
+        /// </summary>
+        public PayrollView(PayrollRecord record, EventHandler returnHandler) : this()
+        {
+            this.returnHandler = returnHandler;
+            if (Device.RuntimePlatform == Device.iOS)
+                btnBackiOS.IsVisible = true;
+            else
+                btnBackAndroid.IsVisible = true;
+
+            SetText();
+            actIndicator.IsVisible = true;
+            UpdateIndicatorCommand = new Command(() => actIndicator.IsVisible = false);
+            LoadPayroll(record);
+        }
+
+        /// <summary>
+        /// Yields first so the loading captions and the indicator render before the statement is
+        /// read, synchronously, from the service.
+        /// </summary>
+        private async void LoadPayroll(PayrollRecord record)
+        {
+            await Task.Delay(100);
+            var payroll = DataServices.GetEmployeePayroll(App.UserConnected.Login, App.UserConnected.UserId, App.UserConnected.ConnectionString, record.PayrollId);
+
+            txtPaymentDate.Text = payroll.PaymentDate;
+            txtPaymentAmount.Text = payroll.PaymentAmount;
+            txtPayrollPeriod.Text = payroll.PayrollPeriod;
+            txtPayRate.Text = payroll.PayRate;
+            lblTotalEarningPeriod.Text = payroll.TotalEarningPeriod;
+            lblTotalEarningYtd.Text = payroll.TotalEarningYtd;
+            lblTotalDeductionPeriod.Text = payroll.TotalDeductionPeriod;
+            lblTotalDeductionYtd.Text = payroll.TotalDeductionYtd;
+            lblTotalBankAmount.Text = payroll.TotalBankAmount;
+
+            ShowRows(lstDeductions, rowHeightDeductions, payroll.Deductions ?? new PayrollDeduction[0]);
+            ShowRows(lstBanks, rowHeightBanks, payroll.Payments ?? new PayrollBank[0]);
+            CallPayrollMethod(new List<Payroll>(payroll.Earnings ?? new Payroll[0]));
+        }
+
+        /// <summary>
+        /// Lists sit in a ScrollView, so each container is sized to its rows: 4 rows at 30 give
+        /// 4 * 30 + 10 = 130.
+        /// </summary>
+        private static void ShowRows(ListView list, Grid container, ICollection rows)
+        {
+            list.ItemsSource = rows;
+            container.HeightRequest = (rows.Count * list.RowHeight) + 10;
         }
 
         private void InitializeComponent()
@@ -39,6 +110,8 @@ namespace Elysium
                 BorderRadius = 0
             };
             btnBack.Clicked += Back_Clicked;
+            btnBack.Pressed += OnButtonPressed;
+            btnBack.Released += OnButtonReleased;
             Grid.SetColumnSpan(btnBack, 2);
             header.Children.Add(btnBack);
 
@@ -85,7 +158,7 @@ namespace Elysium
             summary.Children.Add(CreateLabel("PAY RATE", AccentColor, alignEnd: true), 1, 3);
             summary.Children.Add(txtPayRate, 1, 4);
 
-            lstEarnings = CreateList(50, new DataTemplate(LoadEarningsTemplate));
+            lstEarnings = CreateList(50, CreatePayrollItemTemplate());
             rowHeightEarnings = CreateListContainer(lstEarnings);
 
             lblTotalEarningPeriod = CreateLabel("", AccentColor, bold: true, alignEnd: true);
@@ -95,7 +168,7 @@ namespace Elysium
             earningTotals.Children.Add(lblTotalEarningPeriod, 1, 0);
             earningTotals.Children.Add(lblTotalEarningYtd, 2, 0);
 
-            lstDeductions = CreateList(30, new DataTemplate(LoadDeductionsTemplate));
+            lstDeductions = CreateList(30, new DataTemplate(CreateDeductionCell));
             rowHeightDeductions = CreateListContainer(lstDeductions);
 
             lblTotalDeductionPeriod = CreateLabel("", AccentColor, bold: true, alignEnd: true);
@@ -105,7 +178,7 @@ namespace Elysium
             deductionTotals.Children.Add(lblTotalDeductionPeriod, 1, 0);
             deductionTotals.Children.Add(lblTotalDeductionYtd, 2, 0);
 
-            lstBanks = CreateList(30, new DataTemplate(LoadBanksTemplate));
+            lstBanks = CreateList(30, new DataTemplateSelector());
             rowHeightBanks = CreateListContainer(lstBanks);
 
             lblTotalBankAmount = CreateLabel("", AccentColor, bold: true, alignEnd: true);
@@ -236,11 +309,12 @@ namespace Elysium
         }
 
         /// <summary>
-        /// The page is shown modally, so back pops the modal stack. The returned task is not
-        /// awaited.
+        /// The page is shown modally, so back tells the list and pops the modal stack. The returned
+        /// task is not awaited.
         /// </summary>
         private void Back_Clicked(object sender, EventArgs e)
         {
+            returnHandler?.Invoke(this, EventArgs.Empty);
             Navigation.PopModalAsync();
         }
     }

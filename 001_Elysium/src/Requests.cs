@@ -5,13 +5,11 @@ namespace Elysium
     using System.Linq;
     using System.Runtime.CompilerServices;
     using System.Threading.Tasks;
-    using Rg.Plugins.Popup.Pages;
     using Rg.Plugins.Popup.Services;
     using Xamarin.Essentials;
     using Xamarin.Forms;
     using Xamarin.Forms.Xaml;
 
-    [XamlFilePath("Requests.xaml")]
     public partial class Requests : ContentPage
     {
         private List<RequestType> requestTypes;

@@ -19,6 +19,11 @@ namespace Elysium
         {
             base.OnAppearing();
 
+            // Returning from the empty or error page keeps what was loaded, so that page is not
+            // opened again for the same date.
+            if (listView.ItemsSource != null)
+                return;
+
             actIndicator.IsVisible = true;
 
             // Without a connected user nothing loads and the activity indicator stays visible.

@@ -196,7 +196,7 @@ namespace Elysium
         {
             if (e != null && e.SelectedItem != null)
             {
-                _ = (Request)e.SelectedItem;
+                await Navigation.PushModalAsync(new RequestView((Request)e.SelectedItem, HandleRequestViewReturn));
             }
         }
 
@@ -209,6 +209,7 @@ namespace Elysium
         {
             this.actIndicator.IsVisible = true;
             await Task.Delay(100);
+            await Navigation.PushModalAsync(new RequestCreate(this.requestTypes, HandleRequestCreateReturn));
         }
 
         private void HandleRequestCreateReturn(object sender, EventArgs e)

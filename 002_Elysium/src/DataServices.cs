@@ -328,6 +328,22 @@ namespace Elysium
 
 
 
+        public static bool SaveRequest(int userId, string conectionString, int requestTypeId, DateTime dateRequested, decimal hours)
+        {
+            bool sucess = false;
+            try
+            {
+                sucess = GetDataServiceClient().SaveRequest(userId, conectionString, requestTypeId, dateRequested, hours);
+            }
+            catch (Exception)
+            {
+                sucess = false;
+            }
+            return sucess;
+        }
+
+
+
         public static List<RequestType> GetRequestTypesByUser(int userId, string conectionString)
         {
             List<RequestType> list = new List<RequestType>(); ;

@@ -133,6 +133,13 @@ namespace Elysium {
         }
 
         /// <remarks/>
+        [SoapDocumentMethod("http://tempuri.org/SaveRequest", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/")]
+        public bool SaveRequest(int userId, string conectionString, int requestTypeId, DateTime dateRequested, decimal hours) {
+            object[] results = this.Invoke("SaveRequest", new object[] { userId, conectionString, requestTypeId, dateRequested, hours });
+            return ((bool)(results[0]));
+        }
+
+        /// <remarks/>
         [SoapDocumentMethod("http://tempuri.org/GetRequestTypesByUser", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/")]
         public RequestType[] GetRequestTypesByUser(int userId, string conectionString) {
             object[] results = this.Invoke("GetRequestTypesByUser", new object[] { userId, conectionString });

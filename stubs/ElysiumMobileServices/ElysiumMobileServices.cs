@@ -356,6 +356,19 @@ namespace Elysium
             }
         }
 
+        /// <summary>Stores a new request of one of the company's types, pending (status 1).</summary>
+        public bool SaveRequest(int userId, string conectionString, int requestTypeId, DateTime dateRequested, decimal hours)
+        {
+            lock (store)
+            {
+                var user = store.User(userId, conectionString);
+                if (user == null || hours <= 0 || !store.CompanyOf(user).RequestTypes.Any(t => t.Id == requestTypeId))
+                    return false;
+                user.Requests.Add(new RequestRow { Id = store.NextRequestId(), TypeId = requestTypeId, StatusId = 1, Date = dateRequested.Date, Hours = hours });
+                return true;
+            }
+        }
+
         public RequestType[] GetRequestTypesByUser(int userId, string conectionString)
         {
             lock (store)

@@ -25,6 +25,7 @@ namespace Elysium
         [OperationContract] Request[] GetUserRequest(int userId, string conectionString, DateTime fromDate, DateTime toDate);
         [OperationContract] bool DeleteRequest(string conectionString, int requestId);
         [OperationContract] bool CancelRequest(int userId, string conectionString, int requestId, string reason);
+        [OperationContract] bool SaveRequest(int userId, string conectionString, int requestTypeId, DateTime dateRequested, decimal hours);
         [OperationContract] RequestType[] GetRequestTypesByUser(int userId, string conectionString);
     }
 }

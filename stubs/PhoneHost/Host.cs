@@ -221,6 +221,8 @@ namespace PhoneHost
         static string NameOf(Page page, object element) =>
             page.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).FirstOrDefault(f => ReferenceEquals(f.GetValue(page), element))?.Name;
 
+        static string ItemText(ToolbarItem item) => !string.IsNullOrEmpty(item.Text) ? item.Text : (item.IconImageSource as FileImageSource)?.File;
+
         static bool Tappable(View view) => view.GestureRecognizers.OfType<TapGestureRecognizer>().Any();
 
         static string ButtonText(Page page, Button button) =>
@@ -234,7 +236,7 @@ namespace PhoneHost
             {
                 lines.Add($"== {page.GetType().Name} '{page.Title}'");
                 if (page.ToolbarItems.Count > 0)
-                    lines.Add("  toolbar: " + string.Join(" ", page.ToolbarItems.Select(t => $"({t.Text})")));
+                    lines.Add("  toolbar: " + string.Join(" ", page.ToolbarItems.Select(t => $"({ItemText(t)})")));
                 foreach (var element in Descendants(page))
                 {
                     if (element is ListView list)
@@ -253,7 +255,7 @@ namespace PhoneHost
             switch (element)
             {
                 case Label label:
-                    return string.IsNullOrEmpty(label.Text) ? null : Tappable(label) ? $"[{label.Text}]" : label.Text;
+                    return string.IsNullOrWhiteSpace(label.Text) ? null : Tappable(label) ? $"[{label.Text}]" : label.Text;
                 case Button button:
                     var text = ButtonText(page, button);
                     return text == null ? null : $"({text}{(button.IsEnabled ? "" : ", disabled")})";
@@ -261,6 +263,8 @@ namespace PhoneHost
                     return $"{{{NameOf(page, entry) ?? entry.Placeholder}: {(entry.IsPassword ? new string('*', entry.Text?.Length ?? 0) : entry.Text)}}}";
                 case DatePicker picker:
                     return $"{{{NameOf(page, picker)}: {picker.Date:MM/dd/yyyy}}}";
+                case Picker picker:
+                    return $"{{{NameOf(page, picker)}: {(picker.SelectedIndex < 0 ? "" : picker.Items[picker.SelectedIndex])}}} of " + string.Join(", ", picker.Items);
                 case Image image when Tappable(image):
                     return $"[{NameOf(page, image)}]";
                 case ActivityIndicator _:
@@ -272,7 +276,7 @@ namespace PhoneHost
 
         /// <summary>
         /// Runs one input command, lets the app's work settle, and prints the screen:
-        /// tap TEXT|NAME, type NAME TEXT, date MM/dd/yyyy, row N [TEXT|NAME], swipe N ACTION, refresh,
+        /// tap TEXT|NAME, type NAME TEXT, pick ITEM, date MM/dd/yyyy, row N [TEXT|NAME], swipe N ACTION, refresh,
         /// answer yes|no, wait SECONDS, show.
         /// </summary>
         public void Do(string command)
@@ -295,6 +299,10 @@ namespace PhoneHost
                     break;
                 case "type":
                     ((Entry)Find(parts[0])).Text = parts.Length > 1 ? parts[1] : "";
+                    break;
+                case "pick":
+                    var choices = Pages.SelectMany(Descendants).OfType<Picker>().First();
+                    choices.SelectedIndex = choices.Items.IndexOf(rest);
                     break;
                 case "date":
                     Pages.SelectMany(Descendants).OfType<DatePicker>().First().Date = DateTime.ParseExact(rest, "MM/dd/yyyy", CultureInfo.InvariantCulture);
@@ -344,7 +352,7 @@ namespace PhoneHost
         {
             foreach (var page in Pages)
             {
-                var found = (object)Descendants(page).FirstOrDefault(e => Matches(page, e, key)) ?? page.ToolbarItems.FirstOrDefault(t => t.Text == key);
+                var found = (object)Descendants(page).FirstOrDefault(e => Matches(page, e, key)) ?? page.ToolbarItems.FirstOrDefault(t => ItemText(t) == key);
                 if (found != null)
                     return found;
                 foreach (var list in Descendants(page).OfType<ListView>())

@@ -95,7 +95,8 @@ namespace Xamarin.Essentials
     {
         /// <summary>
         /// The device position comes from the setting DEVICE_LOCATION ("latitude,longitude");
-        /// without it the device has no location.
+        /// without it the device has no location. A value that is no position stands for a device
+        /// that has no fix yet: the answer is null.
         /// </summary>
         public static Task<Location> GetLocationAsync(GeolocationRequest request)
         {
@@ -103,8 +104,11 @@ namespace Xamarin.Essentials
             if (string.IsNullOrWhiteSpace(setting))
                 throw new FeatureNotSupportedException("This device has no location.");
             var parts = setting.Split(',');
-            return Task.FromResult(new Location(double.Parse(parts[0], System.Globalization.CultureInfo.InvariantCulture),
-                double.Parse(parts[1], System.Globalization.CultureInfo.InvariantCulture)));
+            var style = System.Globalization.NumberStyles.Float;
+            var culture = System.Globalization.CultureInfo.InvariantCulture;
+            if (parts.Length != 2 || !double.TryParse(parts[0], style, culture, out var latitude) || !double.TryParse(parts[1], style, culture, out var longitude))
+                return Task.FromResult<Location>(null);
+            return Task.FromResult(new Location(latitude, longitude));
         }
     }
 

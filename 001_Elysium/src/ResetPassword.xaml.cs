@@ -43,9 +43,9 @@ namespace Elysium
                 }
                 else
                 {
-                    lblMessage.Text = "Reset password failed, please try again.";
                     newPasswordEntry.Text = string.Empty;
                     confirmPasswordEntry.Text = string.Empty;
+                    lblMessage.Text = "Reset password failed, please try again.";
                 }
             }
             catch (Exception)

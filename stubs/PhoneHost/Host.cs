@@ -1,6 +1,6 @@
 // Stand-in for the phone platform that shows the app: a main thread that runs the app's work in order,
 // the pages a phone would show (the top modal page, else MainPage, through NavigationPage and
-// MasterDetailPage) sent Appearing and Disappearing as they come and go, alerts printed and answered,
+// FlyoutPage) sent Appearing and Disappearing as they come and go, alerts printed and answered,
 // and each shown page printed as text. Input commands stand for a user's touches (see README).
 using System;
 using System.Collections.Concurrent;
@@ -149,7 +149,7 @@ namespace PhoneHost
                 foreach (var page in come)
                 {
                     page.IsPlatformEnabled = true;
-                    if (!(page is NavigationPage) && !(page is MasterDetailPage))
+                    if (!(page is NavigationPage) && !(page is FlyoutPage))
                         Output.WriteLine($"APPEARING {page.GetType().Name} '{page.Title}'");
                     Guard(page.SendAppearing);
                 }
@@ -185,13 +185,13 @@ namespace PhoneHost
         {
             yield return page;
             var inside = page is NavigationPage navigation ? new[] { navigation.CurrentPage }
-                : page is MasterDetailPage menu ? new[] { menu.Detail, menu.Master } : new Page[0];
+                : page is FlyoutPage menu ? new[] { menu.Detail, menu.Flyout } : new Page[0];
             foreach (var child in inside.Where(c => c != null))
                 foreach (var p in Walk(child))
                     yield return p;
         }
 
-        static IEnumerable<Page> Leaves(IEnumerable<Page> pages) => pages.Where(p => !(p is NavigationPage) && !(p is MasterDetailPage));
+        static IEnumerable<Page> Leaves(IEnumerable<Page> pages) => pages.Where(p => !(p is NavigationPage) && !(p is FlyoutPage));
 
         /// <summary>The shown pages a user sees, the detail before the menu.</summary>
         public List<Page> Pages => Leaves(Shown()).ToList();

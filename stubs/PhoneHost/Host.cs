@@ -108,15 +108,7 @@ namespace PhoneHost
 
         void Execute(Action work)
         {
-            try
-            {
-                work();
-            }
-            catch (Exception e)
-            {
-                Errors.Add(e);
-                Output.WriteLine("ERROR " + e);
-            }
+            Guard(work);
             ShowPages();
         }
 

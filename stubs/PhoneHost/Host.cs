@@ -141,7 +141,7 @@ namespace PhoneHost
                 foreach (var page in come)
                 {
                     page.IsPlatformEnabled = true;
-                    if (!(page is NavigationPage) && !(page is FlyoutPage))
+                    if (!IsContainer(page))
                         Output.WriteLine($"APPEARING {page.GetType().Name} '{page.Title}'");
                     Guard(page.SendAppearing);
                 }
@@ -183,7 +183,9 @@ namespace PhoneHost
                     yield return p;
         }
 
-        static IEnumerable<Page> Leaves(IEnumerable<Page> pages) => pages.Where(p => !(p is NavigationPage) && !(p is FlyoutPage));
+        static bool IsContainer(Page page) => page is NavigationPage || page is FlyoutPage;
+
+        static IEnumerable<Page> Leaves(IEnumerable<Page> pages) => pages.Where(p => !IsContainer(p));
 
         /// <summary>The shown pages a user sees, the detail before the menu.</summary>
         public List<Page> Pages => Leaves(Shown()).ToList();

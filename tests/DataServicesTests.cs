@@ -25,7 +25,7 @@ namespace Elysium.Tests
             Assert.Equal(0, DataServices.TimeStampPunch("jsmith", 1, cs, DateTime.Now.ToString("MM/dd/yyyy hh:mm:ss tt"), null, null, null, null, null, null));
             Assert.Equal(0, DataServices.TimeStampPunch("jsmith", 1, cs, DateTime.Now.ToString("MM/dd/yyyy hh:mm:ss tt"), "40.7", "-74.0", 10m, "40.7", "-74.0", "C", true, 200m, 0));
             Assert.Empty(DataServices.GetJobsStructureToTransfer(1, cs));
-            DataServices.AddEmployeeTransfer(1, cs, 11, 21, 31, 0, 0, 0, 0, DateTime.Now.ToString("MM/dd/yyyy hh:mm:ss tt"));
+            Assert.False(DataServices.AddEmployeeTransfer(1, cs, 11, 21, 31, 0, 0, 0, 0, DateTime.Now.ToString("MM/dd/yyyy hh:mm:ss tt")));
             Assert.Empty(DataServices.GetUserRequests(1, cs));
             Assert.False(DataServices.DeleteRequest(cs, 1));
             Assert.False(DataServices.CancelRequest(1, cs, 2, "Plans changed"));

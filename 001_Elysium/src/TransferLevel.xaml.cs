@@ -137,7 +137,7 @@ namespace Elysium
 
             if (await DisplayAlert(WithPunch ? "Register Punch and Transfer" : "Register Transfer", message, "Confirm", "Cancel"))
             {
-                DataServices.AddEmployeeTransfer(
+                if (!DataServices.AddEmployeeTransfer(
                     App.UserConnected.UserId,
                     App.UserConnected.ConnectionString,
                     transferIds[0],
@@ -147,11 +147,11 @@ namespace Elysium
                     transferIds[4],
                     transferIds[5],
                     transferIds[6],
-                    TimeStamp.selectedDate.ToString("MM/dd/yyyy hh:mm:ss tt"));
-
+                    TimeStamp.selectedDate.ToString("MM/dd/yyyy hh:mm:ss tt")))
+                    await DisplayAlert(WithPunch ? "Register Punch and Transfer" : "Register Transfer", "Transfer rejected!", "Ok");
                 // With a punch, the punch is sent with the transfer text; without one, the last
-                // transfer is reloaded instead.
-                if (WithPunch)
+                // transfer is reloaded instead. A rejected transfer sends no punch.
+                else if (WithPunch)
                     TimeStamp.SendPunch(transferDetail);
                 else
                 {

@@ -253,10 +253,9 @@ namespace Elysium
             return list;
         }
         /// <summary>
-        /// The result is discarded and failures are ignored, so a caller never learns whether the
-        /// transfer was saved.
+        /// Returns false on any failure, so a caller learns that the transfer was not saved.
         /// </summary>
-        public static void AddEmployeeTransfer(int userId, string conectionString,
+        public static bool AddEmployeeTransfer(int userId, string conectionString,
             int laboraccount1, int laboraccount2, int laboraccount3, int laboraccount4, int laboraccount5, int laboraccount6, int laboraccount7,
         string transferDateTime)
         {
@@ -264,9 +263,12 @@ namespace Elysium
             {
                 GetDataServiceClient().AddEmployeeTransfer(userId, conectionString, laboraccount1, laboraccount2, laboraccount3, laboraccount4,
                  laboraccount5, laboraccount6, laboraccount7, transferDateTime);
+                return true;
             }
             catch (Exception)
-            {}
+            {
+                return false;
+            }
         }
         #endregion
 

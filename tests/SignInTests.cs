@@ -88,6 +88,7 @@ namespace Elysium.Tests
             Do("type newPasswordEntry Jones22", "type confirmPasswordEntry Jones22", "tap SET PASSWORD");
 
             Assert.Contains("Reset password failed, please try again.", Screen);
+            Assert.Contains("(SET PASSWORD, disabled)", Screen);
             Assert.IsType<ResetPassword>(Top);
         }
 

@@ -66,13 +66,20 @@ namespace Elysium.Tests
         }
 
         [Fact]
-        public void A_punch_the_service_refuses_says_rejected()
+        public void A_punch_or_transfer_the_service_refuses_says_rejected_and_the_page_opens_without_it()
         {
             OpenTimestamp();
             StopService();
             Do("tap CLOCK IN");
-
             Assert.Equal("Register Punch: Punch rejected!", LastAlert);
+
+            Do("tap TRANSFER", "tap Submit");
+            Assert.Equal("Register Transfer: Transfer rejected!", LastAlert);
+            Assert.IsType<Timestamp>(Top);
+
+            Do("tap Home", "tap btnBackAndroid", "tap Timestamp");
+            Assert.IsType<Timestamp>(Top);
+            Assert.Empty(Host.Errors);
         }
 
         [Fact]
@@ -137,6 +144,12 @@ namespace Elysium.Tests
             Do("tap TRANSFER");
             Assert.Matches(@"^Register Transfer: Oops! You have to wait 0[45]:\d\d minutes make a new transfer$", LastAlert);
             Assert.IsType<Timestamp>(Top);
+
+            var seconds = Top.FindByName<Label>("lblSeconds");
+            Do("tap Home");
+            var stopped = seconds.Text;
+            Host.Pump(TimeSpan.FromSeconds(1.5));
+            Assert.Equal(stopped, seconds.Text);
         }
 
         [Fact]

@@ -68,8 +68,8 @@ namespace Elysium
                 // successful load; -1 restores automatic sizing.
                 rowHeight.HeightRequest = -1;
                 listView.IsPullToRefreshEnabled = true;
-                // Clears the pull-to-refresh spinner; on failure the catch leaves it and the
-                // activity indicator showing under the error page.
+                // Clears the pull-to-refresh spinner; on failure the catch clears it and the
+                // activity indicator before the error page opens.
                 listView.IsRefreshing = false;
                 actIndicator.IsVisible = false;
 
@@ -83,6 +83,8 @@ namespace Elysium
             }
             catch (Exception e)
             {
+                listView.IsRefreshing = false;
+                actIndicator.IsVisible = false;
                 Page backPage = new BackPage("Balances: " + e.Message);
                 await Navigation.PushModalAsync(backPage);
             }

@@ -37,7 +37,7 @@ namespace Elysium
             PopupNavigation.Instance.PopAsync();
         }
 
-        private void btnYes_Clicked(object sender, EventArgs e)
+        private async void btnYes_Clicked(object sender, EventArgs e)
         {
             // Both buttons are disabled before the call so the popup cannot be closed or
             // resubmitted while the cancellation runs.
@@ -52,10 +52,10 @@ namespace Elysium
             }
             else
             {
-                DisplayAlert("Cancel Request", "Problems to cancel this request?", "Ok");
+                await DisplayAlert("Cancel Request", "Problems to cancel this request?", "Ok");
             }
 
-            // The popup is closed on success and on failure alike.
+            // The popup is closed on success and, once its alert is closed, on failure.
             PopupNavigation.Instance.PopAsync();
         }
     }

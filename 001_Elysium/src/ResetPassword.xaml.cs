@@ -35,8 +35,10 @@ namespace Elysium
                 var rs = DataServices.ChangeUserPassword(App.UserConnected.Login, App.UserConnected.UserId, newPasswordEntry.Text);
                 if (rs)
                 {
-                    App.UserConnected.Password = newPasswordEntry.Text;
-                    Application.Current.Properties["Password"] = newPasswordEntry.Text;
+                    // The setter keeps the new password in secure storage only.
+                    var user = App.UserConnected;
+                    user.Password = newPasswordEntry.Text;
+                    App.UserConnected = user;
                     await Application.Current.SavePropertiesAsync();
 
                     Application.Current.MainPage = new NavigationPage(new MainPage());
@@ -51,11 +53,11 @@ namespace Elysium
             catch (Exception)
             {
                 lblMessage.Text = "Verification user error.";
+                btnSetPassword.IsEnabled = true;
             }
             finally
             {
                 actIndicator.IsVisible = false;
-                btnSetPassword.IsEnabled = true;
             }
 
         }

@@ -29,6 +29,11 @@ namespace Elysium
 		/// </summary>
 		Location lastLocation = new Location(0, 0);
 		/// <summary>
+		/// The location that passed the last ControlsBeforePunch. SendPunch sends it, so a reading
+		/// taken while the confirmation is open is never sent unchecked.
+		/// </summary>
+		Location checkedLocation;
+		/// <summary>
 		/// This is the distance in metres to the nearest fence. It is reset to decimal.MaxValue
 		/// before each search, so the first fence checked always counts as nearer. It is set to
 		/// null when no fence applies, and that value is sent with the punch.
@@ -141,6 +146,10 @@ namespace Elysium
 		{
 			LastPunchAndIntervalPunch response = DataServices.GetLastPunchAndIntervalPunch(App.UserConnected.UserId, App.UserConnected.ConnectionString);
 
+			// Null when the service could not be reached; the page keeps what it had.
+			if (response == null)
+				return;
+
 			if (!lastPunchEntered.HasValue)
 				lastPunch = response.LastPunch;
 			else
@@ -244,8 +253,11 @@ namespace Elysium
 			if (requireLocation)
 			{
 				// The fence list is fetched again on every punch, so the check uses the current
-				// configuration.
-				App.UserConnected.TimeStampFenceDataList = DataServices.GetTimeFenceConfiguration(App.UserConnected.CompanyId, App.UserConnected.ConnectionString);
+				// configuration. It is set through App.UserConnected, whose setter keeps the list it
+				// holds when the fetch fails.
+				var user = App.UserConnected;
+				user.TimeStampFenceDataList = DataServices.GetTimeFenceConfiguration(App.UserConnected.CompanyId, App.UserConnected.ConnectionString);
+				App.UserConnected = user;
 
 				if (lastLocation.Latitude == 0 && lastLocation.Longitude == 0)
 				{
@@ -265,6 +277,7 @@ namespace Elysium
 					return false;
 				}
 				
+				checkedLocation = lastLocation;
 				fenceSelected = null;
 				distanceFence = decimal.MaxValue;
 
@@ -363,12 +376,12 @@ namespace Elysium
 			{
 				// Location is required but no fence matched, so only the raw coordinates are sent.
 				response = DataServices.TimeStampPunch(App.UserConnected.Login, App.UserConnected.UserId, App.UserConnected.ConnectionString,
-													   selectedDate.ToString("MM/dd/yyyy hh:mm:ss tt"), lastLocation.Latitude.ToString(), lastLocation.Longitude.ToString(), null, null, null, null, null, null, null);
+													   selectedDate.ToString("MM/dd/yyyy hh:mm:ss tt"), checkedLocation.Latitude.ToString(), checkedLocation.Longitude.ToString(), null, null, null, null, null, null, null);
 			}
 			else if (requireLocation && fenceSelected != null)
 			{
 				response = DataServices.TimeStampPunch(App.UserConnected.Login, App.UserConnected.UserId, App.UserConnected.ConnectionString,
-													   selectedDate.ToString("MM/dd/yyyy hh:mm:ss tt"), lastLocation.Latitude.ToString(), lastLocation.Longitude.ToString(), distanceFence, fenceSelected.Latitude, fenceSelected.Longitude,
+													   selectedDate.ToString("MM/dd/yyyy hh:mm:ss tt"), checkedLocation.Latitude.ToString(), checkedLocation.Longitude.ToString(), distanceFence, fenceSelected.Latitude, fenceSelected.Longitude,
 													   fenceSelected.ApplyTo, fenceSelected.Restrict, fenceSelected.Radius, fenceSelected.JobLevelEntryId);
 			}
 			else if (!requireLocation)
@@ -403,12 +416,13 @@ namespace Elysium
 
 		async void btnTransfer_Clicked(object sender, EventArgs e)
 		{
-			callTransfer = true;
 			selectedDate = DateTime.Now;
 
 			if (!ControlsBeforeTransfer())
 				return;
 
+			// Set only when the modal opens, so a refused transfer does not keep the timers running.
+			callTransfer = true;
 			// This sends DateTime.Now rather than selectedDate, so the time given to the modal can
 			// differ slightly from the one checked.
 			await Navigation.PushModalAsync(new TransferLevel { TimeStamp = this, WithPunch = false, SelectedDate = DateTime.Now, JobsStructure = jobsStructure });
@@ -416,7 +430,6 @@ namespace Elysium
 
 		async void btnPunchTransfer_Clicked(object sender, EventArgs e)
 		{
-			callTransfer = true;
 			updateHourAndDate = false;
 			selectedDate = DateTime.Now;
 
@@ -428,6 +441,7 @@ namespace Elysium
 			if (!ControlsBeforeTransfer())
 				return;
 			
+			callTransfer = true;
 			await Navigation.PushModalAsync(new TransferLevel { TimeStamp = this, WithPunch = true, SelectedDate = selectedDate, JobsStructure = jobsStructure });
 		}
 

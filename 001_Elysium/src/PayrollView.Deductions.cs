@@ -27,7 +27,7 @@ namespace Elysium
             Label deductionLabel = new Label()
             {
                 FontSize = 11,
-                TextColor = Color.FromHex("#0D6E9E"),
+                TextColor = AccentColor,
                 VerticalOptions = LayoutOptions.Start
             };
             // The binding paths are strings and must match the PayrollViewData property names
@@ -41,7 +41,7 @@ namespace Elysium
             {
                 FontSize = 11,
                 HorizontalTextAlignment = TextAlignment.End,
-                TextColor = Color.FromHex("#7F7F7F"),
+                TextColor = ValueColor,
                 VerticalOptions = LayoutOptions.Start
             };
             periodLabel.SetBinding(Label.TextProperty, "Period");
@@ -53,7 +53,7 @@ namespace Elysium
             {
                 FontSize = 11,
                 HorizontalTextAlignment = TextAlignment.End,
-                TextColor = Color.FromHex("#7F7F7F"),
+                TextColor = ValueColor,
                 VerticalOptions = LayoutOptions.Start
             };
             ytdLabel.SetBinding(Label.TextProperty, "Ytd");

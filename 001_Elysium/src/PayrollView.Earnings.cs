@@ -72,7 +72,7 @@ namespace Elysium
 				Label earningLabel = new Label
 				{
 					FontSize = 11,
-					TextColor = Color.FromHex("#0D6E9E"),
+					TextColor = AccentColor,
 					VerticalOptions = LayoutOptions.Start
 				};
 				// Bindings resolve by property name on each item, so renaming Earning, Hours,
@@ -86,7 +86,7 @@ namespace Elysium
 				{
 					FontSize = 11,
 					VerticalOptions = LayoutOptions.Start,
-					TextColor = Color.FromHex("#7F7F7F")
+					TextColor = ValueColor
 				};
 				hoursLabel.SetBinding(Label.TextProperty, "Hours");
 				Grid.SetColumn(hoursLabel, 0);
@@ -98,7 +98,7 @@ namespace Elysium
 					FontSize = 11,
 					HorizontalTextAlignment = TextAlignment.End,
 					VerticalOptions = LayoutOptions.Start,
-					TextColor = Color.FromHex("#7F7F7F")
+					TextColor = ValueColor
 				};
 				periodLabel.SetBinding(Label.TextProperty, "Period");
 				Grid.SetColumn(periodLabel, 1);
@@ -110,7 +110,7 @@ namespace Elysium
 					FontSize = 11,
 					HorizontalTextAlignment = TextAlignment.End,
 					VerticalOptions = LayoutOptions.Start,
-					TextColor = Color.FromHex("#7F7F7F")
+					TextColor = ValueColor
 				};
 				ytdLabel.SetBinding(Label.TextProperty, "Ytd");
 				Grid.SetColumn(ytdLabel, 2);

@@ -19,7 +19,7 @@ namespace Elysium
                     grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
                     grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(90) });
                     grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(90) });
-                    var title = new Xamarin.Forms.Label { FontSize = 11, TextColor = Xamarin.Forms.Color.FromHex("#0D6E9E") };
+                    var title = new Xamarin.Forms.Label { FontSize = 11, TextColor = AccentColor };
                     // Bound by property name; an item without that property leaves the label
                     // empty.
                     title.SetBinding(Xamarin.Forms.Label.TextProperty, "BankName");
@@ -27,18 +27,18 @@ namespace Elysium
                     title.SetValue(Grid.RowProperty, 0);
                     title.VerticalOptions = Xamarin.Forms.LayoutOptions.Start;
                     grid.Children.Add(title);
-                    var value1 = new Xamarin.Forms.Label { FontSize = 11, HorizontalTextAlignment = TextAlignment.End, TextColor = Xamarin.Forms.Color.FromHex("#7F7F7F") };
-                    value1.SetValue(Grid.ColumnProperty, 1);
-                    value1.SetValue(Grid.RowProperty, 0);
-                    value1.SetBinding(Xamarin.Forms.Label.TextProperty, "Account");
-                    value1.VerticalOptions = Xamarin.Forms.LayoutOptions.Start;
-                    grid.Children.Add(value1);
-                    var value2 = new Xamarin.Forms.Label { FontSize = 11, HorizontalTextAlignment = TextAlignment.End, TextColor = Xamarin.Forms.Color.FromHex("#7F7F7F") };
-                    value2.SetValue(Grid.ColumnProperty, 2);
-                    value2.SetValue(Grid.RowProperty, 0);
-                    value2.SetBinding(Xamarin.Forms.Label.TextProperty, "Amount");
-                    value2.VerticalOptions = Xamarin.Forms.LayoutOptions.Start;
-                    grid.Children.Add(value2);
+                    var accountLabel = new Xamarin.Forms.Label { FontSize = 11, HorizontalTextAlignment = TextAlignment.End, TextColor = ValueColor };
+                    accountLabel.SetValue(Grid.ColumnProperty, 1);
+                    accountLabel.SetValue(Grid.RowProperty, 0);
+                    accountLabel.SetBinding(Xamarin.Forms.Label.TextProperty, "Account");
+                    accountLabel.VerticalOptions = Xamarin.Forms.LayoutOptions.Start;
+                    grid.Children.Add(accountLabel);
+                    var amountLabel = new Xamarin.Forms.Label { FontSize = 11, HorizontalTextAlignment = TextAlignment.End, TextColor = ValueColor };
+                    amountLabel.SetValue(Grid.ColumnProperty, 2);
+                    amountLabel.SetValue(Grid.RowProperty, 0);
+                    amountLabel.SetBinding(Xamarin.Forms.Label.TextProperty, "Amount");
+                    amountLabel.VerticalOptions = Xamarin.Forms.LayoutOptions.Start;
+                    grid.Children.Add(amountLabel);
 
                     return new ViewCell { View = grid };
                 });

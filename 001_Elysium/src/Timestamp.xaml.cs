@@ -449,15 +449,15 @@ namespace Elysium
 		{
 			string[] transferArray = ((Button)sender).CommandParameter.ToString().Split(new string[] { "\n" }, StringSplitOptions.RemoveEmptyEntries);
 
-			string lasTransfer = string.Empty;
+			string transfersText = string.Empty;
 
 			for (int i = 0; i < transferArray.Count(); i++)
 			{
 				// Blank lines go between transfers but not after the last one.
-				lasTransfer += string.Format("{0}{1}", transferArray[i], i >= transferArray.Count() - 1 ? string.Empty : "\n\n");
+				transfersText += string.Format("{0}{1}", transferArray[i], i >= transferArray.Count() - 1 ? string.Empty : "\n\n");
 			}
 
-			await DisplayAlert("Transfers", lasTransfer, "Ok");
+			await DisplayAlert("Transfers", transfersText, "Ok");
 		}
 
 		void listView_ItemSelected(object sender, SelectedItemChangedEventArgs e)

@@ -54,7 +54,6 @@ namespace Elysium
         void Refresh()
         {
             actIndicator.IsVisible = true;
-            var data = JobsStructure;
             listView.IsRefreshing = false;
             actIndicator.IsVisible = false;
 
@@ -114,7 +113,7 @@ namespace Elysium
             // Uses a 12-hour clock without the period, which is appended separately so the message
             // reads, for example, "02:30 PM".
             string hour = SelectedDate.ToString("hh:mm");
-            string tempType = SelectedDate.ToString(" tt");
+            string amPm = SelectedDate.ToString(" tt");
 
             // Holds one id per level, up to seven; more than seven levels throws
             // IndexOutOfRangeException, fewer leave the rest as zero, which is what gets sent for
@@ -131,7 +130,7 @@ namespace Elysium
 
             string message = string.Empty;
             if (WithPunch)
-                message = string.Format("Are you sure you want to register a transfer '{0}' with punch at '{1}{2}'?", transferDetail, hour, tempType);
+                message = string.Format("Are you sure you want to register a transfer '{0}' with punch at '{1}{2}'?", transferDetail, hour, amPm);
             else
                 message = string.Format("Are you sure you want to register a transfer '{0}'?", transferDetail);
 

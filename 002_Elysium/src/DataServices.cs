@@ -46,16 +46,16 @@ namespace Elysium
 
         public static bool ChangeUserPassword(string login, int userId, string password)
         {
-            bool uc = false;
+            bool changed = false;
             try
             {
-                uc = GetDataServiceClient().ChangeUserPassword(login, userId,password);
+                changed = GetDataServiceClient().ChangeUserPassword(login, userId,password);
             }
             catch (Exception)
             {
-                uc = false;
+                changed = false;
             }
-            return uc;
+            return changed;
         }
 
 
@@ -285,10 +285,10 @@ namespace Elysium
                 DateTime toDate = DateTime.Now.AddDays(10);
                 // ToList throws here if the service returns null; the catch then turns that into
                 // an empty list.
-                List<Request> timesheet = client.GetUserRequest(userId, conectionString, fromDate, toDate).ToList();
-                if (timesheet != null && timesheet.Count() > 0)
+                List<Request> requests = client.GetUserRequest(userId, conectionString, fromDate, toDate).ToList();
+                if (requests != null && requests.Count() > 0)
                 {
-                    list = timesheet.ToList();
+                    list = requests.ToList();
                 }
             }
             catch (Exception)
@@ -354,10 +354,10 @@ namespace Elysium
                 ElysiumMobileServices client = GetDataServiceClient();
                 // ToList throws here if the service returns null, and the catch turns that into an
                 // empty list.
-                List<RequestType> timesheet = client.GetRequestTypesByUser(userId, conectionString).ToList();
-                if (timesheet != null && timesheet.Count() > 0)
+                List<RequestType> requestTypes = client.GetRequestTypesByUser(userId, conectionString).ToList();
+                if (requestTypes != null && requestTypes.Count() > 0)
                 {
-                    list = timesheet.ToList();
+                    list = requestTypes.ToList();
                 }
             }
             catch (Exception)

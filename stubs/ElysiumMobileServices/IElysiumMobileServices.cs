@@ -1,5 +1,5 @@
 // Stand-in for the company's ElysiumMobileServices web service: the SOAP contract of the operations
-// that the app's DataServices calls, with the parameter names of the proxy in 002_Elysium.
+// that the app's DataServices calls, with the parameter names of the proxy in Elysium.DataServices.
 using System.ServiceModel;
 
 namespace Elysium
